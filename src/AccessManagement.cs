@@ -8,7 +8,7 @@ using System.Net;
 using System.Net.Http;
 using System.Threading.Tasks;
 using System.Windows.Forms;
-using WinTools;
+using static RALLAZO.WinTools;
 
 namespace RALLAZO
 {

@@ -1,6 +1,6 @@
 using System;
 using System.Windows.Forms;
-using WinTools;
+using static RALLAZO.WinTools;
 
 namespace RALLAZO
 {

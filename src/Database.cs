@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations.Schema;
-using WinTools;
+using static RALLAZO.WinTools;
 using System.Configuration;
 using System.Data;
 using System.Data.Common;

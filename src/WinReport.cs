@@ -4,7 +4,7 @@ using System.IO;
 using System.Windows.Forms;
 using System.Drawing;
 using System;
-using WinTools;
+using static RALLAZO.WinTools;
 
 namespace RALLAZO
 {

@@ -528,7 +528,7 @@ namespace RALLAZO
         }
         public class DataGridViewTool
         {
-            public static void CellButtonClick(Bunifu.Framework.UI.BunifuCustomDataGrid dgv, Action<object, DataGridViewCellEventArgs> action)
+            public static void CellButtonClick(global::Bunifu.Framework.UI.BunifuCustomDataGrid dgv, Action<object, DataGridViewCellEventArgs> action)
             {
                 // Each call adds another handler. Header clicks (RowIndex −1) and non-button
                 // columns are ignored.
