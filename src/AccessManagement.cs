@@ -336,8 +336,8 @@ namespace RALLAZO
             // the whole share is skipped and none of its rows get a status.
             if (db_text)
             {
-                // The ?. covers a null first item but not an empty list, where list[0] throws.
-                if (string.IsNullOrWhiteSpace(list[0]?.text)) return;
+                // An empty share has no first item and sends nothing.
+                if (string.IsNullOrWhiteSpace(list.FirstOrDefault()?.text)) return;
             }
             else
                 if (string.IsNullOrWhiteSpace(static_text)) return;
@@ -408,7 +408,7 @@ namespace RALLAZO
             string api_key = args[4].ToString();
             if (db_text)
             {
-                if (string.IsNullOrWhiteSpace(list[0]?.text)) return;
+                if (string.IsNullOrWhiteSpace(list.FirstOrDefault()?.text)) return;
             }
             else
                 if (string.IsNullOrWhiteSpace(static_text)) return;

@@ -309,7 +309,7 @@ namespace RALLAZO
                         bgList.Add(bg);
                         if (DBitems != null)
                         {
-                            query = items.Skip(skipValue).Take(countPerSection);
+                            query = i == threadCount - 1 ? items.Skip(skipValue) : items.Skip(skipValue).Take(countPerSection);
                             skipValue += countPerSection;
                             bg.WorkerReportsProgress = true;
                             bg.WorkerSupportsCancellation = true;
@@ -381,7 +381,7 @@ namespace RALLAZO
                     countPerSection = all / parallel;
                     for (int sec = 0; sec < parallel; sec++)
                     {
-                        IQueryable<T> query = items.Skip(skipValue).Take(countPerSection);
+                        IQueryable<T> query = sec == parallel - 1 ? items.Skip(skipValue) : items.Skip(skipValue).Take(countPerSection);
                         skipValue += countPerSection;
                         System.Threading.Tasks.Task task = new System.Threading.Tasks.Task(() =>
                        {

@@ -81,9 +81,8 @@ namespace RALLAZO
             WinTools.Modal dialog = new WinTools.Modal(viewer, title, Width, Height, Color.Yellow);
             dialog.BackColor = Color.Blue;
             dialog.AutoScroll = true;
-            dialog.ShowDialog();
-            // The refresh runs only after the modal dialog closes.
             viewer.RefreshReport();
+            dialog.ShowDialog();
         }
         private static void MySubreportEventHandler<SubReportType>(object sender, SubreportProcessingEventArgs e,string dataset, List<SubReportType> sub_data, ReportDataSource rds)
         {

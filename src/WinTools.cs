@@ -1212,7 +1212,7 @@ namespace RALLAZO
                     if (isForward != null)
                         if (isForward.Value == true)
                         {
-                            if (cur_num < all_data_count)
+                            if (cur_num < int.Parse(item_to_show_all.Text))
                                 cur_num += 1;
                         }
                         else
