@@ -814,6 +814,7 @@ namespace RALLAZO
                 public void DataBind(System.Data.DataTable dataTable)
                 {
                     DataSource = dataTable;
+                    _CurrentPage = 1;
                     dataGridView1.DataSource = ShowData(1);
                 }
                 
@@ -824,6 +825,7 @@ namespace RALLAZO
                     var bs = new BindingSource();
 
                     DataSource = dt;
+                    _CurrentPage = 1;
                     dataGridView1.DataSource = ShowData(1);
                 }
                 
