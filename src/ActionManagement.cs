@@ -229,7 +229,7 @@ namespace RALLAZO
                     string resourceName = new System.Reflection.AssemblyName(args.Name).Name + ".dll";
                     string a = Array.Find(f.GetType().Assembly.GetManifestResourceNames(), element => element.EndsWith(resourceName));
 
-                    using (var stream = System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream(a))
+                    using (var stream = f.GetType().Assembly.GetManifestResourceStream(a))
                     {
                         byte[] assemblyData = new Byte[stream.Length];
                         stream.Read(assemblyData, 0, assemblyData.Length);
@@ -303,7 +303,6 @@ namespace RALLAZO
 
                     for (int i = 0; i < threadCount; i++)
                     {
-                        Application.DoEvents();
                         IQueryable<T> query = null;
                         System.ComponentModel.BackgroundWorker bg = new System.ComponentModel.BackgroundWorker();
                         bgList.Add(bg);
