@@ -1325,6 +1325,7 @@ namespace RALLAZO
                 Graphics myGraphics = form.CreateGraphics();
                 Size s = form.Size;
                 Image memoryImage = new Bitmap(s.Width, s.Height, myGraphics);
+                Graphics.FromImage(memoryImage).CopyFromScreen(form.Location, Point.Empty, s);
                 return memoryImage;
             }
         }
