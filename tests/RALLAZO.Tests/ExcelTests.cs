@@ -12,9 +12,6 @@ namespace RALLAZO.Tests
 {
     public class ExcelTests
     {
-        static string MsgText(Form f) =>
-            (string)f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(f);
-
         // An .xls with headers name, age and two rows, written through the ExcelLibrary replacement.
         static string MakeXls()
         {
@@ -72,7 +69,7 @@ namespace RALLAZO.Tests
 
                 string msg = null;
                 Ui.AnswerFileDialog(path);
-                Ui.OnDialog(f => msg = MsgText(f), f => f.GetType().Name == "MessageBoxForm");
+                Ui.OnMessageBox(t => msg = t);
                 Assert.Null(ExcelManagement.GetDataTableFromExcel(ofd, new[] { "name" }, Rule.Equal));
                 Assert.Equal("age is not valid.", msg);
             }
@@ -103,7 +100,7 @@ namespace RALLAZO.Tests
                 string msg = null;
                 ofd.FileName = path;
                 dgv.DataSource = null;
-                Ui.OnDialog(f => msg = MsgText(f), f => f.GetType().Name == "MessageBoxForm");
+                Ui.OnMessageBox(t => msg = t);
                 ExcelManagement.LoadDGVFromExcel(ofd, lblFile, Rule.Contain, new[] { "name", "city" }, dgv);
                 Assert.Equal("file does not have column: city", msg);
                 Assert.Null(dgv.DataSource);

@@ -32,9 +32,6 @@ namespace RALLAZO.Tests
             events[typeof(DataGridView).GetField(key, BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)]?.DynamicInvoke(g, e);
         }
 
-        static string MsgText(Form f) =>
-            (string)f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(f);
-
         static T Field<T>(object o, string name) =>
             (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
 
@@ -180,7 +177,7 @@ namespace RALLAZO.Tests
                 Func<Button, string> refused = b =>
                 {
                     string msg = null;
-                    Ui.OnDialog(f => msg = MsgText(f), f => f.GetType().Name == "MessageBoxForm");
+                    Ui.OnMessageBox(t => msg = t);
                     b.PerformClick();
                     return msg;
                 };

@@ -22,7 +22,8 @@ namespace RALLAZO.Tests
 
         class Resolver : IDbProviderFactoryResolver
         {
-            public DbProviderFactory ResolveProviderFactory(DbConnection connection) => SQLiteFactory.Instance;
+            public DbProviderFactory ResolveProviderFactory(DbConnection connection) =>
+                connection is System.Data.Entity.Core.EntityClient.EntityConnection ? System.Data.Entity.Core.EntityClient.EntityProviderFactory.Instance : (DbProviderFactory)SQLiteFactory.Instance;
         }
     }
 
