@@ -4,6 +4,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Runtime.CompilerServices;
 using NPOI.SS.UserModel;
 
@@ -20,25 +21,26 @@ namespace ExcelLibrary.Office.Excel
         }
 
         // Bounds of the used cells; an empty sheet gives 0 for the first indexes and -1
-        // for the last ones.
+        // for the last ones. The row bounds stop at the first used row from their end, since
+        // the readers ask for LastRowIndex on every pass of their loops.
         public int FirstRowIndex
         {
-            get { return Bounds()[0]; }
+            get { return UsedRows(false).Select(r => r.RowNum).DefaultIfEmpty(0).First(); }
         }
 
         public int LastRowIndex
         {
-            get { return Bounds()[1]; }
+            get { return UsedRows(true).Select(r => r.RowNum).DefaultIfEmpty(-1).First(); }
         }
 
         public int FirstColIndex
         {
-            get { return Bounds()[2]; }
+            get { return UsedRows(false).Select(r => (int)r.FirstCellNum).DefaultIfEmpty(0).Min(); }
         }
 
         public int LastColIndex
         {
-            get { return Bounds()[3]; }
+            get { return UsedRows(false).Select(r => r.LastCellNum - 1).DefaultIfEmpty(-1).Max(); }
         }
 
         public RowCollection Rows { get; }
@@ -54,29 +56,19 @@ namespace ExcelLibrary.Office.Excel
             return new Row(sheet, rowIndex);
         }
 
-        private int[] Bounds()
+        // The rows that hold at least one cell, from the first or from the last.
+        private IEnumerable<IRow> UsedRows(bool fromEnd)
         {
-            int firstRow = int.MaxValue;
-            int lastRow = -1;
-            int firstCol = int.MaxValue;
-            int lastCol = -1;
-            for (int i = sheet.FirstRowNum; i <= sheet.LastRowNum; i++)
+            int first = sheet.FirstRowNum;
+            int last = sheet.LastRowNum;
+            for (int k = 0; k <= last - first; k++)
             {
-                IRow row = sheet.GetRow(i);
-                if (row == null || row.FirstCellNum < 0 || row.LastCellNum <= 0)
+                IRow row = sheet.GetRow(fromEnd ? last - k : first + k);
+                if (row != null && row.FirstCellNum >= 0 && row.LastCellNum > 0)
                 {
-                    continue;
+                    yield return row;
                 }
-                firstRow = Math.Min(firstRow, i);
-                lastRow = Math.Max(lastRow, i);
-                firstCol = Math.Min(firstCol, row.FirstCellNum);
-                lastCol = Math.Max(lastCol, row.LastCellNum - 1);
             }
-            if (lastRow < 0)
-            {
-                return new[] { 0, -1, 0, -1 };
-            }
-            return new[] { firstRow, lastRow, firstCol, lastCol };
         }
     }
 
