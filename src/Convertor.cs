@@ -16,15 +16,14 @@ namespace RALLAZO
         public static List<T> ConvertDataTableToList<T>(DataTable dt)
         {
             List<T> list = new List<T>();
+            List<DataColumn> columns = dt.Columns.Cast<DataColumn>().Where(x => typeof(T).GetProperty(x.ColumnName)?.CanWrite == true).ToList();
             foreach (DataRow row in dt.Rows)
             {
                 T item = Activator.CreateInstance<T>();
-                foreach (DataColumn column in dt.Columns)
+                foreach (DataColumn column in columns)
                 {
-                    PropertyInfo property = typeof(T).GetProperty(column.ColumnName);
-                    if (property == null || !property.CanWrite || row[column] == DBNull.Value)
-                        continue;
-                    ClassManagement.SetProperty(column.ColumnName, item, row[column]);
+                    if (row[column] != DBNull.Value)
+                        ClassManagement.SetProperty(column.ColumnName, item, row[column]);
                 }
                 list.Add(item);
             }
