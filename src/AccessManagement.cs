@@ -82,7 +82,7 @@ namespace RALLAZO
                 if (ofDialog.ShowDialog() != System.Windows.Forms.DialogResult.OK || ofDialog.FileName == "") return null;
             }
             string file_full_path = ofDialog.FileName;
-            DataTable dt = AccessManagement.GetDataTableFromAccess(file_full_path, table_name);
+            DataTable dt = AccessManagement.GetDataTableFromAccess(file_full_path, table_name, provider);
             if (dt == null) return null;
             var check_message = KeyValue.CheckDataTableHeaders(dt, main_headers, check_type);
             // A failed header check returns null without any message, unlike LoadDGVFromAccess.
@@ -144,7 +144,7 @@ namespace RALLAZO
             string file_full_path,
             string provider = "Microsoft.ACE.OLEDB.12.0")
         {
-            var columns = AccessManagement.GetTableHeadersFromAccess(file_full_path, table_name);
+            var columns = AccessManagement.GetTableHeadersFromAccess(file_full_path, table_name, provider);
             // Returns -1 without running any SQL when the column already exists, so calling this
             // again is harmless.
             if (!columns.Contains(column_name))

@@ -228,6 +228,7 @@ namespace RALLAZO
                 {
                     string resourceName = new System.Reflection.AssemblyName(args.Name).Name + ".dll";
                     string a = Array.Find(f.GetType().Assembly.GetManifestResourceNames(), element => element.EndsWith(resourceName));
+                    if (a == null) return null;
 
                     using (var stream = f.GetType().Assembly.GetManifestResourceStream(a))
                     {

@@ -348,7 +348,7 @@ namespace RALLAZO
             var sql = "SELECT seq FROM sqlite_sequence WHERE (name = '" + table_name?.Replace("'", "''") + "')";
             var lastId = SqlQuery<long>(db, sql);
 
-            return lastId[0] + 1;
+            return lastId.Count == 0 ? 1 : lastId[0] + 1;
         }
 
         #endregion
@@ -578,13 +578,13 @@ namespace RALLAZO
 
         public class SqlServerTableConstrain
         {
-            public string CONSTRAIN_CATALOG { get; set; }
-            public string CONSTRAIN_SCHEMA { get; set; }
-            public string CONSTRAIN_NAME { get; set; }
+            public string CONSTRAINT_CATALOG { get; set; }
+            public string CONSTRAINT_SCHEMA { get; set; }
+            public string CONSTRAINT_NAME { get; set; }
             public string TABLE_CATALOG { get; set; }
             public string TABLE_SCHEMA { get; set; }
             public string TABLE_NAME { get; set; }
-            public string CONSTRAIN_TYPE { get; set; }
+            public string CONSTRAINT_TYPE { get; set; }
         }
         public enum SqlServerConstrainType
         {

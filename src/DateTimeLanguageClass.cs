@@ -17,6 +17,7 @@ namespace RALLAZO
         private Stopwatch stopwatch = new Stopwatch();
 
         public void StartTimer(Control control , TimeFormat time_format, string custom_time_format = null) {
+            timer?.Stop();
             timer = new Timer();
             timer.Interval = 1000;
             // The lambda captures the format arguments, so showing a different format means
@@ -31,6 +32,7 @@ namespace RALLAZO
             // The stopwatch is not reset here, so elapsed time carries on from any earlier run of
             // this instance.
             stopwatch.Start();
+            timer?.Stop();
             timer = new Timer();
             timer.Interval = 1000;
             timer.Tick += (sender, e) => stopwatch_Tick(sender, e, time_format, custom_time_format);

@@ -1578,7 +1578,7 @@ namespace RALLAZO
             {
                 // Frame thickness is the gap between the client rectangle in screen coordinates
                 // and the window bounds.
-                Rectangle clientRect = this.RectangleToScreen(form.ClientRectangle);
+                Rectangle clientRect = form.RectangleToScreen(form.ClientRectangle);
                 FormBorderSizes f = new FormBorderSizes()
                 {
                     top = (clientRect.Top - form.Top),

@@ -84,6 +84,7 @@ namespace RALLAZO.Tests
         {
             using (var db = TestDb.Create())
             {
+                Assert.Equal(1, Database.GetSqliteNewRowId(db, "Person"));
                 Database.EntityAdd(db, new Person { name = "ali", age = 30 });
                 Database.EntityAdd(db, new Person { name = "sara", age = 25 });
                 Assert.Equal(new[] { "sara" }, Database.EntitySelect<Person>(db, "select * from Person where age < 28").Select(p => p.name));

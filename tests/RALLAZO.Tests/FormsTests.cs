@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.CodeDom.Compiler;
 using System.Diagnostics;
 using System.IO;
@@ -87,6 +88,7 @@ namespace RALLAZO.Tests
                 FormActions.LoadEmbededAssembly(form);
                 var t = Type.GetType("P.Probe, " + probe, true);
                 Assert.Equal(42, t.GetField("V").GetValue(null));
+                Assert.Throws<FileNotFoundException>(() => Assembly.Load("Missing" + probe));
             }
             finally
             {
@@ -124,9 +126,18 @@ class M { static void Main() {
         {
             var clock = new Label();
             var watch = new Label();
-            new DateTimeLanguageClass().StartTimer(clock, DateTimeLanguageClass.TimeFormat.Custom, "yyyy|MM");
-            new DateTimeLanguageClass().StartStopWatch(watch, DateTimeLanguageClass.TimeFormat.Full);
-            Assert.True(Ui.Pump(() => clock.Text != "" && watch.Text != "", 5000));
+            var texts = new List<string>();
+            clock.TextChanged += (s, e) => texts.Add(clock.Text);
+            watch.TextChanged += (s, e) => texts.Add(watch.Text);
+            // Starting again on the same instance replaces its timer, so each control shows one format.
+            var c = new DateTimeLanguageClass();
+            c.StartStopWatch(clock, DateTimeLanguageClass.TimeFormat.Full);
+            c.StartTimer(clock, DateTimeLanguageClass.TimeFormat.Custom, "yyyy|MM");
+            var w = new DateTimeLanguageClass();
+            w.StartTimer(watch, DateTimeLanguageClass.TimeFormat.Custom, "'old'");
+            w.StartStopWatch(watch, DateTimeLanguageClass.TimeFormat.Full);
+            Ui.Pump(() => false, 1600);
+            Assert.Equal(2, texts.Count);
             Assert.Equal(DateTime.Now.ToString("yyyy|MM"), clock.Text);
             Assert.Matches(@"^00:0[0-3]\.\d\d$", watch.Text);
         }

@@ -266,6 +266,13 @@ namespace RALLAZO.Tests
                     Assert.Equal(new Size(400, 300), f.ClientSize);
                     Assert.Equal(new Point(100, 100), child.Location);
                 });
+                using (var other = new Form { StartPosition = FormStartPosition.Manual, Location = new Point(300, 300), ClientSize = new Size(150, 120) })
+                {
+                    other.Show();
+                    var b = m.GetFormBorderSizes(other);
+                    Assert.True(b.left >= 0 && b.top >= 0 && b.right >= 0 && b.bottom >= 0);
+                    Assert.Equal(other.Size, new Size(150 + b.left + b.right, 120 + b.top + b.bottom));
+                }
                 m.ShowDialog();
                 Assert.Same(m, seen);
                 Assert.False(m.Visible);
