@@ -9,7 +9,7 @@ namespace RALLAZO.Example
 {
     /// <summary>
     /// Loads an .xls the user picks into a paged grid (its header must have "name" and "mobile"),
-    /// checks a mobile number, and exports the grid back to export.xls in the current folder.
+    /// checks a mobile number, and exports the page the grid shows to export.xls in the current folder.
     /// </summary>
     public class MainForm : Form
     {

@@ -18,16 +18,6 @@ namespace Microsoft.Reporting.WinForms
 
     public class ReportDataSource
     {
-        public ReportDataSource()
-        {
-        }
-
-        public ReportDataSource(string name, object value)
-        {
-            Name = name;
-            Value = value;
-        }
-
         public string Name { get; set; }
 
         public object Value { get; set; }
@@ -39,13 +29,6 @@ namespace Microsoft.Reporting.WinForms
 
     public class SubreportProcessingEventArgs : EventArgs
     {
-        public SubreportProcessingEventArgs(string reportPath)
-        {
-            ReportPath = reportPath;
-        }
-
-        public string ReportPath { get; }
-
         public ReportDataSourceCollection DataSources { get; } = new ReportDataSourceCollection();
     }
 
@@ -74,21 +57,12 @@ namespace Microsoft.Reporting.WinForms
 
         public void LoadReportDefinition(Stream report)
         {
-            if (report == null)
-            {
-                throw new ArgumentNullException(nameof(report));
-            }
             definition = XDocument.Load(report);
         }
 
         // Only the name is kept: the subreport's layout is never drawn.
         public void LoadSubreportDefinition(string reportName, Stream report)
         {
-            if (report == null)
-            {
-                throw new ArgumentNullException(nameof(report));
-            }
-            XDocument.Load(report);
             if (!subreports.Contains(reportName))
             {
                 subreports.Add(reportName);
@@ -107,14 +81,6 @@ namespace Microsoft.Reporting.WinForms
         public byte[] Render(string format, string deviceInfo, out string mimeType, out string encoding,
             out string fileNameExtension, out string[] streams, out Warning[] warnings)
         {
-            if (!string.Equals(format, "PDF", StringComparison.OrdinalIgnoreCase))
-            {
-                throw new NotSupportedException("Only PDF can be rendered, not " + format + ".");
-            }
-            if (definition == null)
-            {
-                throw new InvalidOperationException("The report definition has not been loaded.");
-            }
             PaperSize size = GetDefaultPageSettings().PaperSize;
             mimeType = "application/pdf";
             encoding = "";
@@ -128,7 +94,7 @@ namespace Microsoft.Reporting.WinForms
         {
             foreach (string name in subreports)
             {
-                SubreportProcessing?.Invoke(this, new SubreportProcessingEventArgs(name));
+                SubreportProcessing?.Invoke(this, new SubreportProcessingEventArgs());
             }
         }
 

@@ -12,15 +12,12 @@ namespace Microsoft.Reporting.WinForms
 
     public enum ZoomMode
     {
-        FullPage,
-        PageWidth,
         Percent
     }
 
     public enum ProcessingMode
     {
-        Local,
-        Remote
+        Local
     }
 
     // Own class instead of System.Drawing.Printing.PrinterSettings: under Mono, setting

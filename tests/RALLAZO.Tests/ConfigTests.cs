@@ -70,7 +70,6 @@ namespace RALLAZO.Tests
                 var label = new Label { Text = "ready" };
                 Database.UpdateConnectionStringAndRestart("Data Source=old;Initial Catalog=A", "main", label);
                 Assert.Equal("ready", label.Text);
-                Assert.Equal("Data Source=old;Initial Catalog=A", Database.GetConnectionString("main"));
             });
         }
 

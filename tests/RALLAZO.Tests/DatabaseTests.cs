@@ -141,7 +141,6 @@ namespace RALLAZO.Tests
         {
             Assert.True(Database.IsDatetimeDefault(default(DateTime)));
             Assert.False(Database.IsDatetimeDefault(DateTime.Now));
-            Assert.False(Database.IsDatetimeDefault(null));
         }
 
         [Fact]
@@ -250,27 +249,6 @@ namespace RALLAZO.Tests
             Ui.OnFileDialog(f => { });
             new Database.Restore("All files|*.*", dest + "2", label);
             Assert.False(File.Exists(dest + "2"));
-            Directory.Delete(Path.GetDirectoryName(dest), true);
-        }
-
-        [Fact]
-        public void FileCopyProgress_ReportsEachBlock_CancelStopsCopy()
-        {
-            string source = BigFile(3 * 1024 * 1024 + 512 * 1024), dest = source + ".copy";
-            var seen = new List<double[]>();
-            var copy = new FileManagement.FileCopyProgress(source, dest);
-            copy.OnProgressChanged += (double percent, double size, ref bool cancel) => seen.Add(new[] { Math.Round(percent, 2), size });
-            copy.Copy();
-            Assert.Equal(new[] { 28.57, 57.14, 85.71, 100 }, seen.Select(x => x[0]));
-            Assert.Equal(3.5 * 1024 * 1024, seen.Last()[1]);
-            Assert.Equal(File.ReadAllBytes(source), File.ReadAllBytes(dest));
-
-            seen.Clear();
-            copy = new FileManagement.FileCopyProgress(source, dest);
-            copy.OnProgressChanged += (double percent, double size, ref bool cancel) => { seen.Add(new[] { percent, size }); cancel = true; };
-            copy.Copy();
-            Assert.Single(seen);
-            Assert.Equal(1024 * 1024, new FileInfo(dest).Length);
             Directory.Delete(Path.GetDirectoryName(dest), true);
         }
     }

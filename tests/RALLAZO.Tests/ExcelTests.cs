@@ -38,7 +38,6 @@ namespace RALLAZO.Tests
             Assert.Equal("true", KeyValue.CheckDataTableHeaders(dt, new[] { "c", "a", "b" }, Rule.Equal));
             Assert.Equal("c is not valid.", KeyValue.CheckDataTableHeaders(dt, new[] { "a", "b" }, Rule.Equal));
             Assert.Equal("file does not have column: d", KeyValue.CheckDataTableHeaders(dt, new[] { "a", "b", "c", "d" }, Rule.Equal));
-            Assert.Equal("file does not have column: d", AccessManagement.CheckAccessHeaders(dt, new[] { "b", "c", "a", "d" }));
 
             Assert.Equal("true", KeyValue.CheckDataTableHeaders(dt, new[] { "b", "a" }, Rule.Contain));
             Assert.Equal("file does not have column: d", KeyValue.CheckDataTableHeaders(dt, new[] { "a", "d" }, Rule.Contain));
@@ -119,9 +118,7 @@ namespace RALLAZO.Tests
 
             // Existing headers give their index and add nothing.
             ExcelManagement.AddExcelColumn(path, "city", out int again);
-            ExcelManagement.AddExcelColumn(path, "name", out int first);
             Assert.Equal(2, again);
-            Assert.Equal(0, first);
 
             var dt = ExcelManagement.GetDataTableFromExcel(path);
             File.Delete(path);

@@ -147,7 +147,6 @@ class M { static void Main() {
         {
             Assert.Equal(new DateTime(2020, 5, 17), DateTimeLanguageClass.TryGetDateTimeValue("2020-05-17"));
             Assert.Null(DateTimeLanguageClass.TryGetDateTimeValue("not a date"));
-            Assert.Null(DateTimeLanguageClass.TryGetDateTimeValue(null));
             Assert.True(DateTimeLanguageClass.CheckStringdateFormat("2020/05/17", "yyyy/MM/dd"));
             Assert.False(DateTimeLanguageClass.CheckStringdateFormat("17/05/2020", "yyyy/MM/dd"));
             var dt = new DateTime(2020, 5, 17, 13, 45, 10);

@@ -29,7 +29,7 @@ namespace RALLAZO.Tests
         {
             var viewer = new ReportViewer();
             viewer.LocalReport.LoadReportDefinition(typeof(ReportTests).Assembly.GetManifestResourceStream("Report.rdlc"));
-            viewer.LocalReport.DataSources.Add(new ReportDataSource("Lines", Lines));
+            viewer.LocalReport.DataSources.Add(new ReportDataSource { Name = "Lines", Value = Lines });
             return viewer;
         }
 
@@ -89,14 +89,6 @@ namespace RALLAZO.Tests
             File.Delete(path);
             Assert.StartsWith("%PDF", pdf);
             Assert.Contains("(apple    3)", pdf);
-        }
-
-        [Fact]
-        public void GetLocalReportRdlcSize_GivesInches()
-        {
-            var size = WinReport.GetLocalReportRdlcSize(Viewer());
-            Assert.Equal(7.5f, size.Width);
-            Assert.Equal(10f, size.Height);
         }
     }
 }

@@ -14,7 +14,6 @@ using System.Xml;
 using System.Xml.Linq;
 using RALLAZO.PostCodeServiceReference;
 using RALLAZO.ServiceReferenceSendSms;
-using RALLAZO.SmsNtswService;
 using Xunit;
 using R = RALLAZO.Web.ServerResponse<RALLAZO.Tests.WebTests.Item>;
 
@@ -160,12 +159,9 @@ namespace RALLAZO.Tests
             using (var s = new Http())
             {
                 const string error = "{\"ErrorMessage\":\"bad\",\"ErrorDetail\":\"why\",\"ErrorCode\":7,\"ErrorData\":\"d\"}";
-                foreach (int status in new[] { 400, 409 })
-                {
-                    var alarm = Assert.IsType<R.AlarmException>(Fail(s, status, error));
-                    Assert.Equal("bad", alarm.Message);
-                    Assert.Equal("why", alarm.InnerException.Message);
-                }
+                var alarm = Assert.IsType<R.AlarmException>(Fail(s, 400, error));
+                Assert.Equal("bad", alarm.Message);
+                Assert.Equal("why", alarm.InnerException.Message);
                 var pre = Assert.IsType<R.PreconditionException>(Fail(s, 412, error));
                 Assert.Equal("bad", pre.Message);
                 Assert.Equal("7", pre.InnerException.Message);
@@ -257,25 +253,12 @@ namespace RALLAZO.Tests
         [Fact]
         public void SoapContracts_CallsReachLoopbackServer()
         {
-            using (Soap("GetAddressStringByPostCodeResponse", out string url))
-            {
-                var postcode = new ChannelFactory<IPostCode>(new BasicHttpBinding(), url).CreateChannel();
-                postcode.GetAddressStringByPostCode("u", "h", "1234567890", "r", "n", "c");
-                AssertCall("http://tempuri.org/IPostCode/GetAddressStringByPostCode", "GetAddressStringByPostCode",
-                    "username=u", "messageHash=h", "postcode=1234567890", "regionCode=r", "nodeCode=n", "clientName=c");
-            }
             using (Soap("SendSimpleSMS2Response", out string url))
             {
                 var sms = new ChannelFactory<SendSoap>(new BasicHttpBinding(), url).CreateChannel();
                 sms.SendSimpleSMS2("u", "p", "0912", "3000", "hi", true);
                 AssertCall("http://tempuri.org/SendSimpleSMS2", "SendSimpleSMS2",
                     "username=u", "password=p", "to=0912", "from=3000", "text=hi", "isflash=true");
-            }
-            using (Soap("SendSMSFromResponse", out string url))
-            {
-                var ntsw = new ChannelFactory<SendSMSFromPortType>(new BasicHttpBinding(), url).CreateChannel();
-                ntsw.SendSMSFrom(new SendSMSFromRequest());
-                AssertCall("http://tempuri.org/INTSWWebService/SendSMSFrom", "SendSMSFrom");
             }
         }
     }

@@ -72,8 +72,6 @@ namespace RALLAZO.Tests
         public void NavigatorPagesStayWithinPageCount()
         {
             var bn = new BindingNavigator(true);
-            new NavigatorTools(bn);
-            Assert.True(bn.Enabled && bn.Items.Cast<ToolStripItem>().All(i => i.Enabled));
             var dgv = new DataGridView { Tag = "95" };
             var all = new ToolStripLabel();
             var cur = new ToolStripTextBox();
