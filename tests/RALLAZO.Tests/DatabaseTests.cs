@@ -165,15 +165,11 @@ namespace RALLAZO.Tests
             }
         }
 
+        // The connection string of a new TestDb file, for the helpers that open their own connection.
         static string NewSqlite()
         {
-            string path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".sqlite");
-            using (var c = new System.Data.SQLite.SQLiteConnection("Data Source=" + path))
-            {
-                c.Open();
-                new System.Data.SQLite.SQLiteCommand("create table Person (ID integer primary key autoincrement, name text, age integer)", c).ExecuteNonQuery();
-            }
-            return "Data Source=" + path + ";Version=3;";
+            using (var db = TestDb.Create())
+                return db.Database.Connection.ConnectionString + ";Version=3;";
         }
 
         static readonly List<string> NoId = new List<string> { "ID" };

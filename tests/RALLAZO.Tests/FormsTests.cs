@@ -65,7 +65,7 @@ namespace RALLAZO.Tests
             return p.OutputAssembly;
         }
 
-        static string TempDir()
+        internal static string TempDir()
         {
             var d = Path.Combine(Path.GetTempPath(), "rlz" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(d);

@@ -149,8 +149,7 @@ namespace RALLAZO.Tests
             [Fact]
         public void LayoutHelpersNameCloneCentreZoomAndSize()
         {
-            var dir = Path.Combine(Path.GetTempPath(), "rlz" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dir);
+            var dir = FormsTests.TempDir();
             File.WriteAllText(Path.Combine(dir, "shop.vshost.exe"), "");
             Assert.Equal("def", GetAppName("def.exe", dir, new List<string> { "vshost.exe" }));
             File.WriteAllText(Path.Combine(dir, "shop.exe"), "");
