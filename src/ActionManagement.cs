@@ -26,7 +26,7 @@ namespace RALLAZO
 
         public static void ToggleWinService(string service_name)
         {
-            var serviceController = new System.ServiceProcess.ServiceController(service_name);
+            using var serviceController = new System.ServiceProcess.ServiceController(service_name);
 
             if (serviceController.Status.Equals(System.ServiceProcess.ServiceControllerStatus.Stopped)
                 || serviceController.Status.Equals(System.ServiceProcess.ServiceControllerStatus.StopPending))
@@ -43,7 +43,7 @@ namespace RALLAZO
 
         public static void StartWinService(string service_name)
         {
-            var serviceController = new System.ServiceProcess.ServiceController(service_name);
+            using var serviceController = new System.ServiceProcess.ServiceController(service_name);
             if (serviceController.Status.Equals(System.ServiceProcess.ServiceControllerStatus.Stopped)
                 || serviceController.Status.Equals(System.ServiceProcess.ServiceControllerStatus.StopPending))
             {
@@ -53,7 +53,7 @@ namespace RALLAZO
 
         public static void StopWinService(string service_name)
         {
-            var serviceController = new System.ServiceProcess.ServiceController(service_name);
+            using var serviceController = new System.ServiceProcess.ServiceController(service_name);
             if (serviceController.Status.Equals(System.ServiceProcess.ServiceControllerStatus.Stopped) ||
             serviceController.Status.Equals(System.ServiceProcess.ServiceControllerStatus.StopPending))
             {
@@ -163,17 +163,18 @@ namespace RALLAZO
                 Bitmap objBitmap = new Bitmap(200, 50, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
                 using (Graphics graphics = Graphics.FromImage(objBitmap))
                 {
-                    System.Drawing.Pen objPen = new System.Drawing.Pen(Color.Yellow);
+                    using System.Drawing.Pen objPen = new System.Drawing.Pen(Color.Yellow);
                     Rectangle objRectangle = new Rectangle(0, 0, 200, 50);
-                    SolidBrush objSolidBrush = new SolidBrush(Color.Black);
-                    SolidBrush objSolidBrushForText = new SolidBrush(Color.White);
+                    using SolidBrush objSolidBrush = new SolidBrush(Color.Black);
+                    using SolidBrush objSolidBrushForText = new SolidBrush(Color.White);
                     int intWordIndex = 0;
                     graphics.DrawRectangle(objPen, objRectangle);
                     graphics.FillRectangle(objSolidBrush, objRectangle);
 
                     for (int intI = 0; intI < code.Length; intI++)
                     {
-                        graphics.DrawString(code[intI].ToString(), new Font("Georgia", (float)(10 + random.Next(14, 18))), objSolidBrushForText, new PointF(10 + intWordIndex, 10));
+                        using Font font = new Font("Georgia", (float)(10 + random.Next(14, 18)));
+                        graphics.DrawString(code[intI].ToString(), font, objSolidBrushForText, new PointF(10 + intWordIndex, 10));
                         intWordIndex = intWordIndex + 20;
                     }
                     DrawRandomLines(graphics, random);
@@ -182,11 +183,11 @@ namespace RALLAZO
             }
             private static void DrawRandomLines(Graphics g, Random rand)
             {
-                SolidBrush objSolidBrushGreen = new SolidBrush(Color.Green);
+                using SolidBrush objSolidBrushGreen = new SolidBrush(Color.Green);
 
                 for (int intC = 0; intC < 20; intC++)
                 {
-                    Pen pen = new Pen(objSolidBrushGreen, 2);
+                    using Pen pen = new Pen(objSolidBrushGreen, 2);
 
                     g.DrawLines(pen, GetRandomPoints(rand));
                 }
@@ -407,9 +408,9 @@ namespace RALLAZO
                 public MethodBackgroundWorker(ProgressBar progress_bar_, ProgressBarStyle bar_style)
                 {
                     bg.DoWork += new System.ComponentModel.DoWorkEventHandler(bg_DoWork);
+                    bg.RunWorkerCompleted += new System.ComponentModel.RunWorkerCompletedEventHandler(bg_RunWorkerCompleted);
                     if (progress_bar_ != null)
                     {
-                        bg.RunWorkerCompleted += new System.ComponentModel.RunWorkerCompletedEventHandler(bg_RunWorkerCompleted);
                         bg.ProgressChanged += new System.ComponentModel.ProgressChangedEventHandler(Bg_ProgressChanged);
                         bg.WorkerReportsProgress = true;
                         this.progress_bar = progress_bar_;
@@ -439,13 +440,19 @@ namespace RALLAZO
 
                 private void bg_RunWorkerCompleted(object sender, System.ComponentModel.RunWorkerCompletedEventArgs e)
                 {
-                    this.progress_bar.Style = main_style;
-                    this.progress_bar.Parent.Visible = false;
+                    if (this.progress_bar != null)
+                    {
+                        this.progress_bar.Style = main_style;
+                        this.progress_bar.Parent.Visible = false;
+                    }
+                    if (e.Error != null)
+                        MessageBox.Show(RALLAZO.ActionManagement.Exceptions.CreateErrorMessage(e.Error));
                 }
             }
             public static System.ComponentModel.BackgroundWorker RunAsyncByWorker(Action function, Action call_back, Action<Exception> error_call, ProgressBar progress_bar, ProgressBarStyle bar_style)
             {
                 System.ComponentModel.BackgroundWorker bg = new System.ComponentModel.BackgroundWorker();
+                ProgressBarStyle main_style = progress_bar?.Style ?? bar_style;
                 if (progress_bar != null)
                 {
                     bg.ProgressChanged += (ss, ee) =>
@@ -461,7 +468,7 @@ namespace RALLAZO
                 {
                     if (progress_bar != null)
                     {
-                        progress_bar.Style = bar_style;
+                        progress_bar.Style = main_style;
                         progress_bar.Parent.Visible = false;
                     }
 
@@ -596,7 +603,7 @@ namespace RALLAZO
                     endLoaderADD = () =>
                     {
                         EndLoader(loader_enabled);
-                        call_back();
+                        call_back?.Invoke();
                     };
                     endLoaderADD2 = (ex) =>
                     {

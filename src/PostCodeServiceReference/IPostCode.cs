@@ -94,10 +94,10 @@ namespace RALLAZO.PostCodeServiceReference {
         System.Threading.Tasks.Task<RALLAZO.PostCodeServiceReference.CertificateResult> GenerateCertificateAsync(string username, string messageHash, string postcode, string regionCode, string nodeCode, string clientName);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/IPostCode/GetPostCodeByAddress", ReplyAction="http://tempuri.org/IPostCode/GetPostCodeByAddressResponse")]
-        RALLAZO.PostCodeServiceReference.StringResult GetPostCodeByAddress(string username, string messageHash, string regionCode, string nodeCode, string clientName);
+        RALLAZO.PostCodeServiceReference.StringResult GetPostCodeByAddress(string username, string messageHash, string address, string regionCode, string nodeCode, string clientName);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/IPostCode/GetPostCodeByAddress", ReplyAction="http://tempuri.org/IPostCode/GetPostCodeByAddressResponse")]
-        System.Threading.Tasks.Task<RALLAZO.PostCodeServiceReference.StringResult> GetPostCodeByAddressAsync(string username, string messageHash, string regionCode, string nodeCode, string clientName);
+        System.Threading.Tasks.Task<RALLAZO.PostCodeServiceReference.StringResult> GetPostCodeByAddressAsync(string username, string messageHash, string address, string regionCode, string nodeCode, string clientName);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/IPostCode/GetWorkshopDataByPostcode", ReplyAction="http://tempuri.org/IPostCode/GetWorkshopDataByPostcodeResponse")]
         RALLAZO.PostCodeServiceReference.WorkshopResult GetWorkshopDataByPostcode(string username, string messageHash, string postcode, string regionCode, string nodeCode, string clientName);

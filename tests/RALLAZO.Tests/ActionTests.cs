@@ -215,6 +215,11 @@ namespace RALLAZO.Tests
             Assert.True(Ui.Pump(() => !panel.Visible));
             Assert.Equal(ProgressBarStyle.Continuous, bar.Style);
             Assert.Equal(40, bar.Value);
+            string shown = null;
+            Ui.OnMessageBox(t => shown = t);
+            new Call.MethodBackgroundWorker(null, ProgressBarStyle.Marquee).RunMethodInBackground(() => throw new Exception("boom"));
+            Assert.True(Ui.Pump(() => shown != null));
+            Assert.Contains("Message=boom", shown);
 
             string got = null;
             Call.RunAsyncByWorker(() => Assert.True(panel.Visible), () => got = "back", ex => got = "error", bar, ProgressBarStyle.Marquee);

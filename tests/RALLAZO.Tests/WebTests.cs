@@ -260,6 +260,12 @@ namespace RALLAZO.Tests
                 AssertCall("http://tempuri.org/SendSimpleSMS2", "SendSimpleSMS2",
                     "username=u", "password=p", "to=0912", "from=3000", "text=hi", "isflash=true");
             }
+            using (Soap("GetPostCodeByAddressResponse", out string url))
+            {
+                new ChannelFactory<IPostCode>(new BasicHttpBinding(), url).CreateChannel().GetPostCodeByAddress("u", "h", "Main St 5", "r", "n", "c");
+                AssertCall("http://tempuri.org/IPostCode/GetPostCodeByAddress", "GetPostCodeByAddress",
+                    "username=u", "messageHash=h", "address=Main St 5", "regionCode=r", "nodeCode=n", "clientName=c");
+            }
         }
     }
 }
