@@ -100,7 +100,7 @@ namespace RALLAZO
             // spaces or reserved words has to be bracketed by the caller.
             string _connectionString = "Provider = " + provider + "; Data Source = " + file_full_path;
             string _query = "Select * from " + table_name;
-            OleDbConnection _connection = new OleDbConnection(_connectionString);
+            using OleDbConnection _connection = new OleDbConnection(_connectionString);
 
             OleDbCommand _command = new OleDbCommand(_query, _connection);
             _connection.Open();
@@ -117,7 +117,7 @@ namespace RALLAZO
             string _connectionString = "Provider = " + provider + "; Data Source = " + file_full_path;
             // Only the first row is read, because the caller needs only the column names.
             string _query = "Select top 1 * from " + table_name;
-            OleDbConnection _connection = new OleDbConnection(_connectionString);
+            using OleDbConnection _connection = new OleDbConnection(_connectionString);
 
             OleDbCommand _command = new OleDbCommand(_query, _connection);
             _connection.Open();
@@ -145,8 +145,9 @@ namespace RALLAZO
             string provider = "Microsoft.ACE.OLEDB.12.0")
         {
             var columns = AccessManagement.GetTableHeadersFromAccess(file_full_path, table_name, provider);
-            // Returns -1 without running any SQL when the column already exists, so calling this
-            // again is harmless.
+            if (columns == null) return -1;
+            // Returns -1 without running any SQL when the headers cannot be read or the column
+            // already exists, so calling this again is harmless.
             if (!columns.Contains(column_name))
             {
                 string access_type = ClassManagement.GetEnumDescription(type_enum);
@@ -177,9 +178,9 @@ namespace RALLAZO
             longinteger=3,
              [System.ComponentModel.DescriptionAttribute("Double")]
             doublenumber=4,
-            [System.ComponentModel.DescriptionAttribute("Integer PRIMARY KEY AUTOINCREMENT")]
+            [System.ComponentModel.DescriptionAttribute("AUTOINCREMENT PRIMARY KEY")]
             autonumberlong=5,
-             [System.ComponentModel.DescriptionAttribute("Date/Time")]
+             [System.ComponentModel.DescriptionAttribute("DATETIME")]
              datetime = 6,
              [System.ComponentModel.DescriptionAttribute("YESNO")]
              YESNO = 7,
@@ -236,7 +237,7 @@ namespace RALLAZO
             }
             
             string _connectionString = "Provider = " + provider + "; Data Source = " + file_full_path;
-            OleDbConnection _connection = new OleDbConnection(_connectionString);
+            using OleDbConnection _connection = new OleDbConnection(_connectionString);
 
             OleDbCommand _command = new OleDbCommand(query, _connection);
             _connection.Open();

@@ -156,7 +156,7 @@ namespace RALLAZO
 
 
 
-        public static string ShowTablesInSQLDB(string connection_string, DataTable dt, string where_cluase=null)
+        public static string ShowTablesInSQLDB(string connection_string, ref DataTable dt, string where_cluase=null)
         {
             var query = @"SELECT table_name FROM INFORMATION_SCHEMA.TABLES   ";
 
@@ -216,7 +216,7 @@ namespace RALLAZO
             foreach (string str_col in lst_columns)
             {
 
-                lst_fields.Add(str_col + @" nvarchar(max) ");
+                lst_fields.Add("[" + str_col + @"] nvarchar(max) ");
             }
             string str_comma_seperated = String.Join(" ,", lst_fields);
 
@@ -243,7 +243,7 @@ namespace RALLAZO
             List<string> lst_columns = new List<string>();
             foreach (DataGridViewColumn col in dataGridView1.Columns)
             {
-                lst_columns.Add(col.HeaderText);
+                lst_columns.Add("[" + col.HeaderText + "]");
             }
             if (other_value!=null)
                 lst_columns.AddRange(other_value.Keys.ToList());
@@ -256,6 +256,7 @@ namespace RALLAZO
             int t = dataGridView1.Rows.Count;
             foreach (DataGridViewRow row in dataGridView1.Rows)
             {
+                if (row.IsNewRow) continue;
                 List<string> ls_data = new List<string>();
                 foreach (DataGridViewCell cell in row.Cells)
                 {
@@ -386,7 +387,7 @@ namespace RALLAZO
             catch (Exception ex)
             {
                 MessageBox.Show(ex.Message);
-                return null;
+                return new List<OutputType>();
             }
         }
 
@@ -416,7 +417,7 @@ namespace RALLAZO
             EntityConnectionStringBuilder connectionBuilder = new EntityConnectionStringBuilder(connectionStringValue);
             SqlConnectionStringBuilder sqlConnectionStringBuilder = new SqlConnectionStringBuilder(connectionBuilder.ProviderConnectionString);
 
-            string dataSource = sqlConnectionStringBuilder.ConnectionString;
+            string dataSource = sqlConnectionStringBuilder.DataSource;
             
             return dataSource;
         }
@@ -978,10 +979,10 @@ namespace RALLAZO
                     List<string> raw_where_list = new List<string>();
                     foreach (var item in raw_where)
                     {
-                        raw_where_list.Add(@"(" + item);
+                        raw_where_list.Add(@"(" + item + @")");
                     }
 
-                    string raw_where_str = string.Join(@" and ", raw_where.ToArray());
+                    string raw_where_str = string.Join(@" and ", raw_where_list.ToArray());
                     if (String.IsNullOrWhiteSpace(where))
                         where = raw_where_str;
                     else

@@ -127,7 +127,7 @@ namespace RALLAZO
             try
             {
                 Dictionary<string, string> keyValues = new Dictionary<string, string>();
-                string sql = "select key, value from " + setting_table_name;
+                string sql = "select [key], value from " + setting_table_name;
                 List<DefaultSetting> lst_kv = Database.SqlQuery<DefaultSetting>(db,sql);
                 foreach (var row in lst_kv) {
                     keyValues[row.key] = row.value;
@@ -137,17 +137,17 @@ namespace RALLAZO
                 keyValues.Remove("default_setting");
                 keyValues.Remove("db_version");
                 var strKeyValues = Newtonsoft.Json.JsonConvert.SerializeObject(keyValues);
-                sql = "select value from " + setting_table_name + " where key='default_setting' ";
+                sql = "select value from " + setting_table_name + " where [key]='default_setting' ";
                 var value = Database.SqlQuery<string>(db, sql).DefaultIfEmpty(null).FirstOrDefault();
                 // Insert the first time, update afterwards, so only one default_setting row is
                 // kept.
                 if (value == null)
                 {
-                    sql = "insert into " + setting_table_name + " (key, value) values ('default_setting', '" + EscapeSql(strKeyValues) + "') ";
+                    sql = "insert into " + setting_table_name + " ([key], value) values ('default_setting', '" + EscapeSql(strKeyValues) + "') ";
                     Database.ExecuteQuery(db, sql);
                 }
                 else {
-                    sql = "update " + setting_table_name + " set value='" + EscapeSql(strKeyValues) + "' where  key ='default_setting' ";
+                    sql = "update " + setting_table_name + " set value='" + EscapeSql(strKeyValues) + "' where  [key] ='default_setting' ";
                     Database.ExecuteQuery(db, sql);
 
                 }
@@ -164,7 +164,7 @@ namespace RALLAZO
             string hataMessage = string.Empty;
             try
             {
-                string sql = "select value from " + setting_table_name + " where key='default_setting' ";
+                string sql = "select value from " + setting_table_name + " where [key]='default_setting' ";
                 var value = Database.SqlQuery<string>(db, sql).DefaultIfEmpty(null).FirstOrDefault();
                 if (value == null) {
                     hataMessage = ("no app default setting found");

@@ -74,11 +74,11 @@ namespace RALLAZO.Tests
         }
 
         [Fact]
-        public void GetDataSourceOfConnectionString_ProviderPartOrMissingMessage()
+        public void GetDataSourceOfConnectionString_DataSourceOrMissingMessage()
         {
             WithExeConfig(path =>
             {
-                Assert.Equal(@"Data Source=.\SQLEXPRESS;Initial Catalog=Shop;Integrated Security=True", Database.GetDataSourceOfConnectionString("ef"));
+                Assert.Equal(@".\SQLEXPRESS", Database.GetDataSourceOfConnectionString("ef"));
                 Assert.Equal("(RALLAZO)Fatal error: Missing connection string config file", Database.GetDataSourceOfConnectionString("nothing"));
             });
         }

@@ -106,7 +106,7 @@ namespace RALLAZO.Tests
                 Assert.Empty(Database.SqlQuery<long>(db, "select age from Person"));
                 string shown = null;
                 Ui.OnMessageBox(t => shown = t);
-                Assert.Null(Database.SqlQuery<long>(db, "select age from Nowhere"));
+                Assert.Empty(Database.SqlQuery<long>(db, "select age from Nowhere"));
                 Assert.Contains("no such table: Nowhere", shown);
                 Ui.OnMessageBox(t => shown = t);
                 var message = Database.ExecuteQuery(db, "delete from Nowhere");
@@ -133,6 +133,14 @@ namespace RALLAZO.Tests
                 grid.Rows.Add(2L, "bo'b");
                 Database.UpdateDgvCellValueToDb<Person>(grid, 0, "ID", "name", db);
                 Assert.Equal(new[] { "o'neil", "bo'b" }, db.Database.SqlQuery<string>("select name from Person order by ID"));
+
+                // A header with a space, and a grid that keeps its new-row placeholder.
+                Database.ExecuteQuery(db, "create table Sheet ([first name] text)");
+                var sheet = new DataGridView();
+                sheet.Columns.Add("c", "first name");
+                sheet.Rows.Add("ali");
+                Assert.Equal(1, Database.InserRowToTable(db, "Sheet", sheet, null, ""));
+                Assert.Equal(new[] { "ali" }, Database.SqlQuery<string>(db, "select [first name] from Sheet"));
             }
         }
 
@@ -195,7 +203,7 @@ namespace RALLAZO.Tests
                 ef.Insert(new Person { name = "reza", age = 40 }, NoId);
                 ef.Insert(new Person { name = null, age = 50 }, new List<string> { "ID", "age" });
                 Assert.Equal(new[] { "sara" }, ef.Where<Person>(new List<Where> { new Where { key = "age", opt = "<", value = 28 } }).Select(p => p.name));
-                Assert.Equal(new[] { "reza" }, ef.Where<Person>(new List<Where> { new Where { key = "age", opt = ">", value = 26 } }, new List<string> { "name like 'r%'" }).Select(p => p.name));
+                Assert.Equal(new[] { "reza" }, ef.Where<Person>(new List<Where> { new Where { key = "age", opt = ">", value = 26 } }, new List<string> { "name = 'reza' or name = 'sara'" }).Select(p => p.name));
                 Assert.Equal(new[] { "4  0" }, ef.Where<Person>(null, new List<string> { "age is null" }).Select(p => p.ID + " " + p.name + " " + p.age));
 
                 Assert.Equal(1, ef.Update(new Person { ID = 2, name = "x", age = 26 }, new List<string> { "age" }, "ID"));
