@@ -85,7 +85,7 @@ namespace RALLAZO
         
         public static string ChangeKeyboardAltShift() {
             // "%+" is Alt+Shift in SendKeys notation.
-            SendKeys.Send("%+");
+            SendKeys.SendWait("%+");
             return GetCurrentKeyboardShort();
 
         }

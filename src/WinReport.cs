@@ -31,14 +31,14 @@ namespace RALLAZO
             )
         {
             ReportViewer viewer = new ReportViewer();
-            Stream stream = assembly.GetManifestResourceStream(report_path);
+            using Stream stream = assembly.GetManifestResourceStream(report_path);
             viewer.LocalReport.LoadReportDefinition(stream);
 
             // The subreport is loaded only when sub_name is given; sub_data is wired up on its
             // own, below.
             if (sub_name != null)
             {
-                Stream subs_stream = assembly.GetManifestResourceStream(sub_path);
+                using Stream subs_stream = assembly.GetManifestResourceStream(sub_path);
                 viewer.LocalReport.LoadSubreportDefinition(sub_name, subs_stream);
             }   
 
@@ -78,7 +78,7 @@ namespace RALLAZO
             viewer.ZoomMode = ZoomMode.Percent;
             viewer.ZoomPercent = zoom_percent;
 
-            WinTools.Modal dialog = new WinTools.Modal(viewer, title, Width, Height, Color.Yellow);
+            using WinTools.Modal dialog = new WinTools.Modal(viewer, title, Width, Height, Color.Yellow);
             dialog.BackColor = Color.Blue;
             dialog.AutoScroll = true;
             viewer.RefreshReport();
@@ -110,7 +110,7 @@ namespace RALLAZO
                "PDF", null, out mimeType, out encoding, out filenameExtension,
                out streamids, out warnings);
 
-            SaveFileDialog saveFileDialog1 = new SaveFileDialog();
+            using SaveFileDialog saveFileDialog1 = new SaveFileDialog();
 
             saveFileDialog1.Filter = "*PDF files (*.pdf)|*.pdf";
             // There is only one filter, so index 2 does not match any entry.

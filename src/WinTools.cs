@@ -396,7 +396,7 @@ namespace RALLAZO
                 }
                 private void DrawLine(Graphics _objGraphics, PointF _objPointOne, PointF _objPointTwo, Color _objColor, int _intLineThickness)
                 {
-                    using (Pen objPenLine = new Pen(new SolidBrush(_objColor), _intLineThickness))
+                    using (Pen objPenLine = new Pen(_objColor, _intLineThickness))
                     {
                         objPenLine.StartCap = System.Drawing.Drawing2D.LineCap.Round;
                         objPenLine.EndCap = System.Drawing.Drawing2D.LineCap.Round;
@@ -478,6 +478,8 @@ namespace RALLAZO
                     {
                         components.Dispose();
                     }
+                    if (disposing)
+                        m_Timer.Dispose();
                     base.Dispose(disposing);
                 }
                 #region 組件設計工具產生的程式碼
@@ -589,10 +591,10 @@ namespace RALLAZO
                 {
                     bs = (BindingSource)dgv.DataSource;
                     last_data_source = (List<SourceType>)bs.DataSource;
-
+                    int index = 0;
                     foreach (var item in last_data_source)
                     {
-                        if (last_data_source.IndexOf(item) == row_index)
+                        if (index++ == row_index)
                         {
                             continue;
                         }
@@ -724,9 +726,9 @@ namespace RALLAZO
                 }
                 private void llGoTo_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
                 {
-                    // The text must be an integer, or int.Parse throws. A number above PageCount
-                    // is rewritten to PageCount and retried once.
-                    var pgSize = int.Parse(tbPageNo.Text);
+                    // Text that is not an integer is ignored. A number above PageCount is
+                    // rewritten to PageCount and retried once.
+                    if (!int.TryParse(tbPageNo.Text, out var pgSize)) return;
                     if (pgSize > PageCount)
                     {
                         tbPageNo.Text = PageCount.ToString();
@@ -971,7 +973,7 @@ namespace RALLAZO
                     {
                         x = control_to_show_popup.Location.X;
                         y = control_to_show_popup.Location.Y;
-                        position = new Point(x, y);
+                        position = mDataGridView.PointToClient(control_to_show_popup.Parent.PointToScreen(new Point(x, y)));
                     }
                     else
                     {
@@ -1115,13 +1117,14 @@ namespace RALLAZO
                     }
 
                     // Set the string alignment.  Choices are Center, Near and Far
-                    System.Drawing.StringFormat sf = new System.Drawing.StringFormat();
+                    using System.Drawing.StringFormat sf = new System.Drawing.StringFormat();
                     sf.LineAlignment = StringAlignment.Center;
                     sf.Alignment = StringAlignment.Center;
 
                     // Set the Brush to ComboBox ForeColor to maintain any ComboBox color settings
                     // Assumes Brush is solid
-                    System.Drawing.Brush brush = new SolidBrush(cbx.ForeColor);
+                    using System.Drawing.Brush fore_brush = new SolidBrush(cbx.ForeColor);
+                    System.Drawing.Brush brush = fore_brush;
 
                     // If drawing highlighted selection, change brush
                     if ((e.State & DrawItemState.Selected) == DrawItemState.Selected)
@@ -1269,6 +1272,7 @@ namespace RALLAZO
                 /// how separators are removed.
                 /// </summary>
                 static string sep = System.Globalization.NumberFormatInfo.CurrentInfo.NumberGroupSeparator;
+                static string dec = System.Globalization.NumberFormatInfo.CurrentInfo.NumberDecimalSeparator;
                 public static void Enable3DigitSeperation(params TextBox[] tb_list) 
                 {
                     foreach (var tb in tb_list)
@@ -1282,7 +1286,9 @@ namespace RALLAZO
                     var tb = sender as TextBox;
                     string orgTxt = tb.Text.Replace(sep, "");
                     double number;
-                    if (double.TryParse(orgTxt, out number))
+                    // Text that ends in the decimal separator, or in a zero after it, is left as typed
+                    // so that decimals can be entered.
+                    if (double.TryParse(orgTxt, out number) && !(orgTxt.EndsWith(dec) || orgTxt.Contains(dec) && orgTxt.EndsWith("0")))
                     {
                         // Setting Text raises TextChanged again, so the handler is removed around
                         // the assignment to avoid re-entry.
@@ -1305,7 +1311,7 @@ namespace RALLAZO
         {
             public static float GetScreenDpi(Control control, out float dpiX, out float dpiY)
             {
-                System.Drawing.Graphics graphics = control.CreateGraphics();
+                using System.Drawing.Graphics graphics = control.CreateGraphics();
                 dpiX = graphics.DpiX;
                 dpiY = graphics.DpiY;
                 // Returns the average of the horizontal and vertical DPI.
@@ -1314,7 +1320,7 @@ namespace RALLAZO
             public static float GetScreenDpi(Control control)
             {
                 float dpiX, dpiY;
-                System.Drawing.Graphics graphics = control.CreateGraphics();
+                using System.Drawing.Graphics graphics = control.CreateGraphics();
                 dpiX = graphics.DpiX;
                 dpiY = graphics.DpiY;
                 return (dpiX + dpiY) / 2;
@@ -1322,10 +1328,11 @@ namespace RALLAZO
 
             public static System.Drawing.Image CaptureScreen(Form form)
             {
-                Graphics myGraphics = form.CreateGraphics();
+                using Graphics myGraphics = form.CreateGraphics();
                 Size s = form.Size;
                 Image memoryImage = new Bitmap(s.Width, s.Height, myGraphics);
-                Graphics.FromImage(memoryImage).CopyFromScreen(form.Location, Point.Empty, s);
+                using Graphics memoryGraphics = Graphics.FromImage(memoryImage);
+                memoryGraphics.CopyFromScreen(form.Location, Point.Empty, s);
                 return memoryImage;
             }
         }

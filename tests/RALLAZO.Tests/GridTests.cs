@@ -80,6 +80,10 @@ namespace RALLAZO.Tests
                 Assert.Same(left, Tool.GetDataSourceBinded<Person>(dgv));
                 Assert.Equal("c", dgv.Rows[1].Cells["Name"].Value);
                 Assert.Equal(2, dgv.Rows.Cast<DataGridViewRow>().Count(r => !r.IsNewRow));
+
+                // The same item twice: only the given row goes.
+                Tool.InsertDataSourceItem(dgv, left[0]);
+                Assert.Equal("ac", string.Concat(Tool.DeleteDataSourceItem<Person>(dgv, 2).Select(p => p.Name)));
             }
         }
 
@@ -156,6 +160,8 @@ namespace RALLAZO.Tests
                 click(prev);
                 click(first);
                 tb.Text = "9";
+                click(go);
+                tb.Text = "x";
                 click(go);
                 Assert.Equal(new[] { "2/10", "4/10", "3/10", "1/10", "4/10" }, calls);
             }

@@ -124,6 +124,10 @@ namespace RALLAZO.Tests
             Assert.Equal("1" + g + "234" + g + "567" + d + "5", tb.Text);
             tb.Text = "1" + g + "234" + g + "5678";
             Assert.Equal("12" + g + "345" + g + "678", tb.Text);
+            tb.Text = "1" + g + "234" + d;
+            tb.Text += "0";
+            tb.Text += "5";
+            Assert.Equal("1" + g + "234" + d + "05", tb.Text);
             tb.Text = "abc";
             Assert.Equal("abc", tb.Text);
         }
